@@ -56,7 +56,7 @@ public static class Program
 
 	private static void Intro()
 	{
-		Cameras();
+		MainCamera();
 		GameObject background = Box("background", 0, 0, 0, 72, 54, 1);
 		background.AddComponent<Renderer>().material.mainTexture = new Texture("intro");
 		ClickableButtonNextLevel next = background.AddComponent<ClickableButtonNextLevel>();
@@ -66,7 +66,7 @@ public static class Program
 
 	private static void Game()
 	{
-		Cameras().AddComponent<Animation>();
+		MainCamera().AddComponent<Animation>();
 		SoundManager();
 		new GameObject("gameEngine").AddComponent<GameEngine>();
 
@@ -95,7 +95,7 @@ public static class Program
 
 	private static void EndScene()
 	{
-		Cameras();
+		MainCamera();
 		SoundManager();
 		GameObject background = new GameObject("backgroundEnd");
 		background.AddComponent<Renderer>();
@@ -106,7 +106,7 @@ public static class Program
 		Box("restartButton", 0, -20, -1, 20, 6, 1).AddComponent<ClickableButtonRestart>();
 	}
 
-	private static GameObject Cameras()
+	private static GameObject MainCamera()
 	{
 		GameObject camera = Place(new GameObject("Main Camera"), 0, 0, -10);
 		camera.AddComponent<Camera>().orthographicSize = 27;

@@ -28,6 +28,9 @@ public class JobTests
 	{
 		Application.platform = platform;
 		Input.acceleration = new Vector3(0, -1, 0);
+		// A test that failed mid-jump leaves no platforms passable.
+		Physics.IgnoreLayerCollision(0, 8, false);
+		Physics.IgnoreLayerCollision(0, 9, false);
 		Output(Program.Start);
 	}
 
