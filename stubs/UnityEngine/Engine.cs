@@ -39,7 +39,7 @@ namespace UnityEngine
 				Console.WriteLine("level: " + level);
 				levels[level]();
 			}
-			foreach (MonoBehaviour behaviour in Behaviours().Where(b => !b.started)) {
+			foreach (MonoBehaviour behaviour in All<MonoBehaviour>().Where(b => !b.started)) {
 				behaviour.started = true;
 				behaviour.Send("Start");
 			}
@@ -54,14 +54,15 @@ namespace UnityEngine
 			Input.Clear();
 		}
 
-		private static MonoBehaviour[] Behaviours()
+		// Every component of type T in the level, in the order the objects were made.
+		internal static T[] All<T>()
 		{
-			return objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray();
+			return objects.SelectMany(o => o.components.OfType<T>()).ToArray();
 		}
 
 		private static void Send(string message)
 		{
-			foreach (MonoBehaviour behaviour in Behaviours())
+			foreach (MonoBehaviour behaviour in All<MonoBehaviour>())
 				behaviour.Send(message);
 		}
 	}

@@ -63,19 +63,22 @@ namespace UnityEngine
 
 		internal override Vector3 Closest(Vector3 p)
 		{
-			return new Vector3(Math.Clamp(p.x, min.x, max.x), Math.Clamp(p.y, min.y, max.y), Math.Clamp(p.z, min.z, max.z));
+			Vector3 lo = min, hi = max;
+			return new Vector3(Math.Clamp(p.x, lo.x, hi.x), Math.Clamp(p.y, lo.y, hi.y), Math.Clamp(p.z, lo.z, hi.z));
 		}
 
 		internal override float Cast(Ray ray)
 		{
+			Vector3 lo = min, hi = max;
 			float near = float.NegativeInfinity, far = float.PositiveInfinity;
 			for (int i = 0; i < 3; i++) {
-				float o = ray.origin[i], d = ray.direction[i], a = (min[i] - o) / d, b = (max[i] - o) / d;
+				float o = ray.origin[i], d = ray.direction[i];
 				if (d == 0) {
-					if (o < min[i] || o > max[i])
+					if (o < lo[i] || o > hi[i])
 						return -1;
 					continue;
 				}
+				float a = (lo[i] - o) / d, b = (hi[i] - o) / d;
 				near = Math.Max(near, Math.Min(a, b));
 				far = Math.Min(far, Math.Max(a, b));
 			}
@@ -89,8 +92,9 @@ namespace UnityEngine
 			if (d.sqrMagnitude >= radius * radius)
 				return Vector3.zero;
 			if (d.sqrMagnitude > 0) {
-				p = q + d.normalized * radius;
-				return d.normalized;
+				Vector3 away = d.normalized;
+				p = q + away * radius;
+				return away;
 			}
 			// The centre is inside: out through the nearest face.
 			Vector3 o = p - transform.position, h = size * 0.5f;
@@ -119,12 +123,17 @@ namespace UnityEngine
 		private static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
 		internal static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
+		private static (int, int) Pair(int layer1, int layer2)
+		{
+			return (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
+		}
+
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
 		{
 			if (ignore)
-				ignored.Add((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+				ignored.Add(Pair(layer1, layer2));
 			else
-				ignored.Remove((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+				ignored.Remove(Pair(layer1, layer2));
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
@@ -137,7 +146,7 @@ namespace UnityEngine
 		{
 			hit = new RaycastHit();
 			float nearest = distance + 1e-4f;
-			foreach (Collider collider in Colliders()) {
+			foreach (Collider collider in Engine.All<Collider>()) {
 				float at = collider.Cast(ray);
 				if (at >= 0 && at <= nearest) {
 					nearest = at;
@@ -147,24 +156,18 @@ namespace UnityEngine
 			return hit.collider != null;
 		}
 
-		private static Collider[] Colliders()
-		{
-			return Engine.objects.SelectMany(o => o.components.OfType<Collider>()).ToArray();
-		}
-
 		internal static void Step(float dt)
 		{
-			Collider[] colliders = Colliders();
+			Collider[] colliders = Engine.All<Collider>();
 			var now = new HashSet<(Collider, Collider)>();
-			foreach (Rigidbody body in Engine.objects.SelectMany(o => o.components.OfType<Rigidbody>()).ToArray()) {
+			foreach (Rigidbody body in Engine.All<Rigidbody>()) {
 				body.velocity += (gravity + body.force) * dt;
 				body.force = Vector3.zero;
 				body.velocity *= Mathf.Clamp01(1 - body.drag * dt);
 				Vector3 p = body.transform.position + body.velocity * dt;
 				SphereCollider sphere = body.GetComponent<SphereCollider>();
-				foreach (Collider other in colliders) {
-					if (sphere == null || other.gameObject == body.gameObject
-							|| ignored.Contains((Math.Min(body.gameObject.layer, other.gameObject.layer), Math.Max(body.gameObject.layer, other.gameObject.layer))))
+				foreach (Collider other in sphere == null ? new Collider[0] : colliders) {
+					if (other.gameObject == body.gameObject || ignored.Contains(Pair(body.gameObject.layer, other.gameObject.layer)))
 						continue;
 					if (other.isTrigger) {
 						if ((p - other.Closest(p)).sqrMagnitude < sphere.radius * sphere.radius)
