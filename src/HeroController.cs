@@ -240,8 +240,8 @@ public class HeroController : MonoBehaviour
 				for (int i = 0; i < 5; i++)
 				{
 					// Five rays spread across the ball width, 0.05 in from each edge; e.g. radius
-					// 1 gives offsets -0.95 to 0.62.
-					float position = (i * (radius * 2 - 0.1f) / 5) - (radius - 0.05f);
+					// 1 gives offsets -0.95 to 0.95.
+					float position = (i * (radius * 2 - 0.1f) / 4) - (radius - 0.05f);
 					if (this.orientation == Orientation.up || this.orientation == Orientation.down)
 					{
 						this.isGrounded = this.isGrounded || Physics.Raycast(new Vector3(transform.position.x + position, transform.position.y, transform.position.z), this.groundDirection, radius);

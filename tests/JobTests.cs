@@ -143,6 +143,12 @@ public class JobTests
 		Assert.Contains("sound: Jump", Type("click 400 300"));
 		Assert.DoesNotContain("Jump", Type("wait 0.1", "click 400 300"));
 		Type("wait 1");
+		// A ledge under the far edge of the ball only, its corner just clear of it.
+		GameObject ledge = new GameObject("ledge");
+		ledge.transform.position = new Vector3(5.7f, 8.78f, 0);
+		ledge.AddComponent<BoxCollider>().size = new Vector3(10, 1, 10);
+		Hero.transform.position = new Vector3(0, 10, 0);
+		Assert.Contains("sound: Jump", Type("click 400 300"));
 	}
 
 	[Fact]
