@@ -83,7 +83,7 @@ public class HeroController : MonoBehaviour
 		Physics.IgnoreLayerCollision(0, GUIlayer, true);
 		
 		this.inputController = Camera.main.GetComponent<InputController>();
-		this.inputController.RegisterCube(this);
+		this.inputController.RegisterHero(this);
 		this.UpdateOrientation();
 		this.jumpColliderDisableDelay = 10;
 		

@@ -43,9 +43,9 @@ public class InputController : MonoBehaviour {
 		Time.timeScale = 1;
 	}
 	
-	public void RegisterCube(HeroController sc)
+	public void RegisterHero(HeroController heroController)
 	{
-		this.heroController = sc;
+		this.heroController = heroController;
 	}
 	
 	private void Update()
