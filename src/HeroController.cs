@@ -99,7 +99,7 @@ public class HeroController : MonoBehaviour
 		sqrDragVelocityRange = dragMaxVelocity * dragMaxVelocity - sqrDragStartVelocity;
 		sqrMaxVelocity = maxVelocity * maxVelocity;
 
-		GameObject scrObj = (GameObject) GameObject.Find("soundManager");
+		GameObject scrObj = GameObject.Find("soundManager");
 		this.soundPlayer = scrObj.GetComponent<SoundPlayer>();
 		if (this.soundPlayer == null) {
 			Debug.LogError("No sound manager found...");
@@ -313,8 +313,7 @@ public class HeroController : MonoBehaviour
 	public GameObject getNextPivotPoint() {
 		if (this.attachments.Count > 0) {
 			string pivotName = this.attachments.Dequeue();
-			GameObject pivotPoint = GameObject.Find(pivotName);
-			return pivotPoint;
+			return GameObject.Find(pivotName);
 		} else {
 			return null;
 		}
