@@ -7,7 +7,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job of shared/JOBS.md, played through the example's levels with typed commands,
+// One test a job of the game, played through the example's levels with typed commands,
 // then the rules those jobs rest on.
 public class JobTests
 {
