@@ -52,7 +52,7 @@ public class SoundPlayer : MonoBehaviour
     {
         // A new Random each call seeds from time, so rapid calls can repeat the same clip.
         System.Random random = new System.Random();
-        int randomNumber = random.Next(5);
+        int randomNumber = random.Next(this.BodyImpacts.Length);
         // BodyImpacts must hold five clips; the index is 0–4.
         audio.PlayOneShot(this.BodyImpacts[randomNumber]);
     }
