@@ -131,7 +131,7 @@ public static class Program
 		return obj;
 	}
 
-	private static GameObject Box(string name, float x, float y, float z, float width, float height, float depth)
+	public static GameObject Box(string name, float x, float y, float z, float width, float height, float depth)
 	{
 		GameObject box = Place(new GameObject(name), x, y, z);
 		box.AddComponent<BoxCollider>().size = new Vector3(width, height, depth);

@@ -122,9 +122,7 @@ public class JobTests
 	public void JumpPassesThroughPlatformsOfTheOtherLayerUntilLanding()
 	{
 		ToGame();
-		GameObject platform = new GameObject("platform") { layer = 8 };
-		platform.transform.position = new Vector3(0, 4.5f, 0);
-		platform.AddComponent<BoxCollider>().size = new Vector3(10, 1, 10);
+		Program.Box("platform", 0, 4.5f, 0, 10, 1, 10).layer = 8;
 		Type("wait 0.3");
 		string jump = Type("click 400 300");
 		Assert.Contains("sound: Jump", jump);
@@ -144,9 +142,7 @@ public class JobTests
 		Assert.DoesNotContain("Jump", Type("wait 0.1", "click 400 300"));
 		Type("wait 1");
 		// A ledge under the far edge of the ball only, its corner just clear of it.
-		GameObject ledge = new GameObject("ledge");
-		ledge.transform.position = new Vector3(5.7f, 8.78f, 0);
-		ledge.AddComponent<BoxCollider>().size = new Vector3(10, 1, 10);
+		Program.Box("ledge", 5.7f, 8.78f, 0, 10, 1, 10);
 		Hero.transform.position = new Vector3(0, 10, 0);
 		Assert.Contains("sound: Jump", Type("click 400 300"));
 	}
